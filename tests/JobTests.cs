@@ -38,6 +38,15 @@ public class JobTests
     }
     // The 1-based number of the attack that emits, 0 for none.
     private static int Emitting(Arena arena) => arena.Boss.Attacks.FindIndex(a => a.emission.enabled) + 1;
+    // The run ends: "Hub Scene" loads after that many steps of game time, with time back at 1.
+    private static void AssertHubLoadsAfter(int steps)
+    {
+        EngineLoop.Step(steps - 1);
+        Assert.Equal("Boss Arena", SceneManager.GetActiveScene().name);
+        EngineLoop.Step();
+        Assert.Equal("Hub Scene", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, Time.timeScale);
+    }
     private static void AssertNear(Vector2 expected, Vector2 actual)
     {
         Assert.True(Vector2.Distance(expected, actual) < 0.0001f, $"expected {expected}, got {actual}");
@@ -236,11 +245,7 @@ public class JobTests
         door.BossKilled();
         Assert.Null(GameObject.Find("Door"));
         Assert.Equal(0.2f, Time.timeScale);
-        EngineLoop.Step(849);
-        Assert.Equal("Boss Arena", SceneManager.GetActiveScene().name);
-        EngineLoop.Step();
-        Assert.Equal("Hub Scene", SceneManager.GetActiveScene().name);
-        Assert.Equal(1, Time.timeScale);
+        AssertHubLoadsAfter(850);
     }
 
     [Fact]
@@ -311,10 +316,6 @@ public class JobTests
         arena.Tank.TakeDamage(99.5f);
         Assert.True(arena.GreyScale.activeSelf);
         Assert.Equal(0.1f, Time.timeScale);
-        EngineLoop.Step(49);
-        Assert.Equal("Boss Arena", SceneManager.GetActiveScene().name);
-        EngineLoop.Step();
-        Assert.Equal("Hub Scene", SceneManager.GetActiveScene().name);
-        Assert.Equal(1, Time.timeScale);
+        AssertHubLoadsAfter(50);
     }
 }
