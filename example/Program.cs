@@ -55,6 +55,11 @@ public static class Program
         }
         Arena.Hit(arena.SDropper, tank.gameObject);
         Console.WriteLine($"5 scrap hits each: scrap {arena.Helper(1).Scrap}, {arena.Helper(2).Scrap}, {arena.Helper(3).Scrap}");
+        int hits = 0;
+        for(; helper.Speed > 0; hits++){Arena.Hit(attack, helper.gameObject);}
+        Console.WriteLine($"{hits} more hits down Repair1: speed {helper.Speed}, colour {helper.Sprite.color}");
+        Arena.Touch(arena.Helper(2).gameObject, helper.gameObject);
+        Console.WriteLine($"Repair2 touches it: speed {helper.Speed}, colour {helper.Sprite.color}, Repair2's scrap {arena.Helper(2).Scrap}");
         for(int i = 1; i <= 3; i++){Arena.Touch(arena.Helper(i).gameObject, tank.gameObject);}
         EngineLoop.Step();
         Console.WriteLine($"helpers touch the tank: health {tank.Health}, DMod {tank.DMod:F2}, SMod {tank.SMod:F2}, scrap left {arena.Helper(1).Scrap}");
@@ -72,5 +77,13 @@ public static class Program
         Console.WriteLine($"door open {GameObject.Find("Door") == null}, time scale {Time.timeScale}");
         EngineLoop.Step(850);
         Console.WriteLine($"17 s later: scene \"{SceneManager.GetActiveScene().name}\", time scale {Time.timeScale}");
+
+        Console.WriteLine("a second run, alone against the boss:");
+        arena = new Arena();
+        arena.Join();
+        for(hits = 0; arena.Tank.Health >= 1; hits++){Arena.Hit(arena.Boss.Attacks[1], arena.Tank.gameObject);}
+        Console.WriteLine($"{hits} hits down the tank: greyscale shown {arena.GreyScale.activeSelf}, time scale {Time.timeScale}");
+        EngineLoop.Step(50);
+        Console.WriteLine($"1 s later: scene \"{SceneManager.GetActiveScene().name}\", time scale {Time.timeScale}");
     }
 }
