@@ -60,6 +60,8 @@ public static class Program
         Console.WriteLine($"{hits} more hits down Repair1: speed {helper.Speed}, colour {helper.Sprite.color}");
         Arena.Touch(arena.Helper(2).gameObject, helper.gameObject);
         Console.WriteLine($"Repair2 touches it: speed {helper.Speed}, colour {helper.Sprite.color}, Repair2's scrap {arena.Helper(2).Scrap}");
+        Arena.Hit(attack, helper.gameObject);
+        Console.WriteLine($"one more hit: Repair1's speed {helper.Speed}");
         for(int i = 1; i <= 3; i++){Arena.Touch(arena.Helper(i).gameObject, tank.gameObject);}
         EngineLoop.Step();
         Console.WriteLine($"helpers touch the tank: health {tank.Health}, DMod {tank.DMod:F2}, SMod {tank.SMod:F2}, scrap left {arena.Helper(1).Scrap}");

@@ -130,9 +130,8 @@ public class BossScript : MonoBehaviour
     }
     private void RandomWP()//Random waypoint, but if it chooses the currentwaypoint it runs it again.
     {
-        // Range starts at 1, so waypoint 0 is never picked at random. With one or two waypoints
-        // this can recurse without end once WPN is 1.
-        int NextWP = Random.Range(1, WayPoints.Count);
+        // With a single waypoint this recurses without end.
+        int NextWP = Random.Range(0, WayPoints.Count);
         if(NextWP != WPN){WPN = NextWP;}
         else{RandomWP();}
     }

@@ -53,12 +53,13 @@ public class RepairPlayerScript : MonoBehaviour
     {
         if(collision.gameObject.tag == "Player")
         {
-            // A dead helper is revived when another helper carrying scrap touches it, costing that
-            // helper one scrap.
+            // A dead helper is revived at full health when another helper carrying scrap touches it,
+            // costing that helper one scrap.
             if(collision.gameObject.name != "Tank"){if(Dead == true && collision.gameObject.GetComponent<RepairPlayerScript>().Scrap > 0)
             {
                 collision.gameObject.GetComponent<RepairPlayerScript>().Scrap --;
                 Dead = false;
+                Health = MaxHealth;
                 Speed = StoreSpeed;
                 Sprite.color = SpriteColour;
             }}

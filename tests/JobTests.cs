@@ -119,14 +119,16 @@ public class JobTests
         arena.Boss.RanWP = true;
         int current = Arrive(arena);
         Assert.InRange(Pause(arena), 24, 25);
-        for(int i = 0; i < 8; i++)
+        bool first = false;
+        for(int i = 0; i < 30; i++)
         {
             int next = Arrive(arena);
             Assert.NotEqual(current, next);
-            Assert.NotEqual(0, next);
+            first |= next == 0;
             current = next;
             Pause(arena);
         }
+        Assert.True(first, "random roaming never picks the first waypoint");
     }
 
     [Fact]
@@ -307,6 +309,9 @@ public class JobTests
         Assert.Equal(150, down.Speed);
         Assert.Equal(colour, down.Sprite.color);
         Assert.Equal(1, other.Scrap);
+        // Revived at full health: a later hit does not down it again.
+        down.TakeDamage(10);
+        Assert.Equal(150, down.Speed);
     }
 
     [Fact]
