@@ -156,18 +156,15 @@ public class BossScript : MonoBehaviour
     {
         // Integer Random.Range excludes the upper bound, hence +1 so PAR1.y itself can be chosen.
         // PAR1 (1,3) gives attack 1, 2 or 3.
-        int Agh = Random.Range(Mathf.FloorToInt(PAR1.x),Mathf.FloorToInt(PAR1.y) +1);
-        SetAttack(Agh);
+        SetAttack(Random.Range(Mathf.FloorToInt(PAR1.x),Mathf.FloorToInt(PAR1.y) +1));
     }
     private void Phase2Attacks()
     {
-        int Agh = Random.Range(Mathf.FloorToInt(PAR2.x),Mathf.FloorToInt(PAR2.y) +1);
-        SetAttack(Agh);
+        SetAttack(Random.Range(Mathf.FloorToInt(PAR2.x),Mathf.FloorToInt(PAR2.y) +1));
     }
     private void Phase3Attacks()
     {
-        int Agh = Random.Range(Mathf.FloorToInt(PAR3.x),Mathf.FloorToInt(PAR3.y) +1);
-        SetAttack(Agh);
+        SetAttack(Random.Range(Mathf.FloorToInt(PAR3.x),Mathf.FloorToInt(PAR3.y) +1));
     }
     private void SetAttack(int Attack)
     {
@@ -198,8 +195,7 @@ public class BossScript : MonoBehaviour
                 DEAD = true;
                 Death();
             }
-            float CurrentHealth = Health / MaxHealth;
-            HealthUI.fillAmount = CurrentHealth;
+            HealthUI.fillAmount = Health / MaxHealth;
         }
     }
     private void Death()

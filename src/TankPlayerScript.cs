@@ -33,22 +33,19 @@ public class TankPlayerScript : MonoBehaviour
     }
     void FixedUpdate()
     {
-        float CurrentHealth = Health / MaxHealth;
-        HealthUI.fillAmount = CurrentHealth;
+        HealthUI.fillAmount = Health / MaxHealth;
         MovePlayer();
         if(DMod > 1)
         {
-            float DM = DMod - 1;
             // Boosts decay in proportion to their excess over 1, so large boosts fade faster;
             // below 1.01 they snap back to exactly 1.
-            DMod -= (DM / 10) * Time.deltaTime * DamageBoostDebuff;
+            DMod -= ((DMod - 1) / 10) * Time.deltaTime * DamageBoostDebuff;
             if(DMod < 1.01){DMod = 1;}
         }
         if(SMod > 1)
         {
-            float SM = SMod - 1;
             // Speed boosts decay ten times slower than damage boosts for the same debuff value.
-            SMod -= (SM / 100) * Time.deltaTime * SpeedBoostDebuff;
+            SMod -= ((SMod - 1) / 100) * Time.deltaTime * SpeedBoostDebuff;
             if(SMod < 1.01){SMod = 1;}
         }        
     }
