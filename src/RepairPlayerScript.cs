@@ -47,7 +47,7 @@ public class RepairPlayerScript : MonoBehaviour
     {
         Speed = 0;
         Dead = true;
-        Sprite.color = new Color(1,0,0,1);
+        Sprite.color = Color.red;
     }
     void OnTriggerEnter2D(Collider2D collision)
     {

@@ -18,7 +18,10 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
     }
 
-    public record struct Color(float r, float g, float b, float a);
+    public record struct Color(float r, float g, float b, float a)
+    {
+        public static Color red => new Color(1, 0, 0, 1);
+    }
 
     public static class Time
     {
