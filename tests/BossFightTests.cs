@@ -7,10 +7,10 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of ../shared/jobs.md, then the rules the jobs rest on; each through a fresh
+/// One test for each thing the fight does, then the rules they rest on; each through a fresh
 /// arena, the engine's messages and fixed steps.
 /// </summary>
-public class JobTests
+public class BossFightTests
 {
     private static Arena Joined()
     {
